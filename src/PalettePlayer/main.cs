@@ -217,7 +217,7 @@ namespace PalettePlayer
 
             // Cef.Initialize may run only once per process, so initial must not be called twice.
             Cef.Initialize(new CefSettings() { CachePath = cachePath });
-            chromeBrowser = new ChromiumWebBrowser();
+            chromeBrowser = new ChromeBrowser();
             chromeBrowser.Address = url;
             chromeBrowser.FrameLoadStart += ChromeBrowser_FrameLoadStart;
             chromeBrowser.FrameLoadEnd += ChromeBrowser_FrameLoadEnd;
