@@ -98,6 +98,7 @@ namespace PalettePlayer
                 errCount = urlArr.Length;
             }
 
+            pingSender.Dispose();
             return ret;
         }
 
@@ -197,7 +198,10 @@ namespace PalettePlayer
                 {
                     MessageHandler.Message = "无法加载网页.";
                 }
-                MessageHandler.Message = "正在加载网页...";
+                if (connected || Directory.GetDirectories(cachePath).Length > 0)
+                {
+                    MessageHandler.Message = "正在加载网页...";
+                }
                 // The browser is created whether or not the machine is online. Offline, it depends
                 // on whatever the cache holds.
                 initialBrowser(defaultUrl);

@@ -85,7 +85,9 @@ namespace PalettePlayerForXP_WPF
                 );
             }
             catch (Exception x) {
-                MessageHandler.Message = "出错了. " + x.Message;
+                // Reporting re-enters this handler, so a failure to show the report itself ends here.
+                if (!((obj as string) ?? "").StartsWith("出错了. "))
+                    MessageHandler.Message = "出错了. " + x.Message;
             }
         }
 
