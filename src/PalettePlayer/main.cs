@@ -27,7 +27,7 @@ namespace PalettePlayer
 
         static public string[] checkUrlArr = new string[] { "www.baidu.com", "www.bing.com", "www.sina.com", "www.csdn.com","www.163.com" };
 
-        const int INTERNET_CONNECTION_MODEN = 1;
+        const int INTERNET_CONNECTION_MODEM = 1;
         const int INTERNET_CONNECTION_LAN = 2;
 
         [System.Runtime.InteropServices.DllImport("winInet.dll")]
@@ -55,7 +55,7 @@ namespace PalettePlayer
             if (!InternetGetConnectedState(ref dwFlag, 0))
                 return false;
             
-            if ((dwFlag & INTERNET_CONNECTION_MODEN) != 0)
+            if ((dwFlag & INTERNET_CONNECTION_MODEM) != 0)
                 return true;
             
             if ((dwFlag & INTERNET_CONNECTION_LAN) != 0)
@@ -80,12 +80,12 @@ namespace PalettePlayer
            
             try
             {
-                PingReply replay;
+                PingReply reply;
                 for (int i = 0; i < urlArr.Length; i++)
                 {
-                    replay = pingSender.Send(urlArr[i]);
+                    reply = pingSender.Send(urlArr[i]);
                    
-                    if (replay.Status != IPStatus.Success)
+                    if (reply.Status != IPStatus.Success)
                     {
                         ret = false;
                         errCount++;
