@@ -331,7 +331,7 @@ namespace PalettePlayer
             this.chromeBrowser.Back();
         }
 
-        public void Forword() {
+        public void Forward() {
             if (this.chromeBrowser == null)
                 return;
 
