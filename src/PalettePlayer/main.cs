@@ -285,11 +285,11 @@ namespace PalettePlayer
                 }
 
                 string[] fileArr = Directory.GetFileSystemEntries(srcdir);
-                foreach (string files in fileArr)
+                foreach (string entry in fileArr)
                 {
-                    if (Directory.Exists(files))
+                    if (Directory.Exists(entry))
                     {
-                        string destDir = destDirName + "\\" + files.Substring(files.LastIndexOf("\\") + 1);
+                        string destDir = destDirName + "\\" + entry.Substring(entry.LastIndexOf("\\") + 1);
                         if (!Directory.Exists(destDir))
                         {
                             Directory.CreateDirectory(destDir);
@@ -297,12 +297,12 @@ namespace PalettePlayer
 
                         // destDirName is passed as the parent, so the recursive call adds the
                         // child's name itself.
-                        CopyDirectory(files, destDirName);
+                        CopyDirectory(entry, destDirName);
 
                     }
                     else 
                     {
-                        string srcFileName = files.Substring(files.LastIndexOf("\\") + 1);
+                        string srcFileName = entry.Substring(entry.LastIndexOf("\\") + 1);
 
                         srcFileName = destDirName + "\\" + srcFileName;
 
@@ -312,7 +312,7 @@ namespace PalettePlayer
                         }
 
 
-                        File.Copy(files, srcFileName);
+                        File.Copy(entry, srcFileName);
                     }
                 }
             }
